@@ -24,6 +24,27 @@ namespace AdventureLib
         {
         }
 
+        public PauseMenuState(string howToPlayIntroText, bool canSave)
+            : base(PixGame.Instance.GetImage("PopupOutlineNinePatch"))
+        {
+            Instance = this;
+            HowToPlayIntroText = howToPlayIntroText;
+            this.canSave = canSave;
+
+            pauseMenu = new GameMenu();
+            pauseMenu.AddItem("Continue", Close);
+            pauseMenu.AddItem("How to Play", ShowHowToPlay);
+            pauseMenu.AddItem("Restart", RestartGame);
+            purchaseMenuItem = pauseMenu.AddItem("Purchase Full Game", PixGame.Instance.PurchaseGame);
+            pauseMenu.AddItem("More Games", AdventureGame.Instance.ShowMoreGames);
+            pauseMenu.AddItem("About", ShowAbout);
+            pauseMenu.AddItem("Exit", ShowExitConfirmation);
+
+            mainDock = new Dock();
+            mainDock.Children.Add(pauseMenu);
+            Element = mainDock;
+        }
+
         public override void Start()
         {
             base.Start();

@@ -247,10 +247,10 @@ namespace AdventureLib
         {
             roomObject.Room = this;
 
+            RoomObjects.Add(roomObject);
+
             if (addToScene)
             {
-                RoomObjects.Add(roomObject);
-
                 if (AdventureGameState.Instance.CurrentRoom != null && AdventureGameState.Instance.CurrentRoom.Zone == this.Zone)
                 {
                     PixGame.Instance.AddObject(roomObject);

@@ -49,7 +49,7 @@ namespace AdventureLib
                 }
                 if (DoorSound != null)
                 {
-                    PixGame.Instance.PlaySound(DoorSound, Math.Max(volume, OtherDoor.Volume));
+                    PixGame.Instance.PlaySound(DoorSound, OtherDoor == null ? volume : Math.Max(volume, OtherDoor.Volume));
                 }
             }
         }
