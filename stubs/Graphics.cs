@@ -39,18 +39,15 @@ namespace PixelEngine
 
     public struct PixColor
     {
+        private readonly float r, g, b, a;
+
         public PixColor(float r, float g, float b, float a)
         {
-            R = r;
-            G = g;
-            B = b;
-            A = a;
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
         }
-
-        public float R { get; }
-        public float G { get; }
-        public float B { get; }
-        public float A { get; }
 
         public static PixColor Black { get { return new PixColor(0, 0, 0, 1); } }
         public static PixColor White { get { return new PixColor(1, 1, 1, 1); } }
@@ -80,24 +77,14 @@ namespace PixelEngine
         public PixColor Color { get; set; }
         public Rectangle BoundingBox { get { return new Rectangle((int)X, (int)Y, (int)Width, (int)Height); } }
 
-        public float Width
-        {
-            get
-            {
-                float width, height;
-                PixGame.Instance.DefaultFont.MeasureString(text, out width, out height);
-                return width;
-            }
-        }
+        public float Width { get { return Size().X; } }
+        public float Height { get { return Size().Y; } }
 
-        public float Height
+        private Vector2 Size()
         {
-            get
-            {
-                float width, height;
-                PixGame.Instance.DefaultFont.MeasureString(text, out width, out height);
-                return height;
-            }
+            float width, height;
+            PixGame.Instance.DefaultFont.MeasureString(text, out width, out height);
+            return new Vector2(width, height);
         }
 
         public void Clear()

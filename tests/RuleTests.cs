@@ -110,6 +110,27 @@ namespace AdventureLib.Tests
         }
 
         [Fact]
+        public void InteriorAndFlipsideDoorsLeadIntoTheOtherRoomAndBack()
+        {
+            for (int kind = 0; kind < 3; kind++)
+            {
+                var game = TestGame.Play();
+                var world = game.World;
+                var outside = new Door();
+                Room inside = world.JoinInside(outside, new Door(), kind);
+
+                game.PutPlayer(outside.X);
+                game.Press("Interact");
+                Assert.Same(inside, world.CurrentRoom);
+                Assert.Same(inside, world.GetContainingRoom(game.Player));
+
+                game.Press("Interact");
+                Assert.Same(world.A, world.CurrentRoom);
+                Assert.Same(world.A, world.GetContainingRoom(game.Player));
+            }
+        }
+
+        [Fact]
         public void TheCameraCentresOnThePlayerButStopsShortOfTheRoomsEnds()
         {
             var game = TestGame.Play();

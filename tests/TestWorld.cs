@@ -148,6 +148,20 @@ namespace AdventureLib.Tests
             return cat;
         }
 
+        /// <summary>A room of zone "Inside" behind a door at A's x = 330: an interior door (0), one on the right (1) or a flipside door (2).</summary>
+        public Room JoinInside(Door outside, Door inside, int kind)
+        {
+            var room = new Room("Inside", 0, Room.RoomHeight * 4, null);
+            AddRoom("Inside", room);
+            if (kind == 0)
+                AddDoorToInterior(A, outside, 330, 0, room, inside);
+            else if (kind == 1)
+                AddDoorToInteriorRight(A, outside, 330, 0, room, inside);
+            else
+                AddDoorToFlipside(A, outside, 330, 0, room, inside, "OpenDoor");
+            return room;
+        }
+
         public void AddControl(UIElement control)
         {
             mainDock.Children.Add(control);
