@@ -173,6 +173,20 @@ namespace AdventureLib.Tests
         }
 
         [Fact]
+        public void WhereUrlsCannotOpenTheAboutDialogOffersNoWebsiteAndItsLogosOpenNothing()
+        {
+            var game = TestGame.Play();
+            AppStore.CanOpenURLs = false;
+            game.Press("ShowPauseMenu");
+            game.Press("About");
+            Assert.DoesNotContain("Visit Our Website", game.DrawnTexts);
+
+            game.Press("Facebook");
+            game.Press("Triangle");
+            Assert.DoesNotContain("url:", game.Out.ToString());
+        }
+
+        [Fact]
         public void APurchaseNobodyAskedForHidesTheOfferWithoutThanks()
         {
             var game = TestGame.Play();
