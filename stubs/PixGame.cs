@@ -34,14 +34,14 @@ namespace PixelEngine
             Instance = this;
             ScreenWidth = screenWidth;
             ScreenHeight = screenHeight;
-            PixelScale = Math.Max(1, screenHeight / 50);
+            PixelScale = Math.Max(1, screenHeight / 50); // about 50 art pixels fill the screen's height
             TitleSafeArea = new Rectangle(0, 0, screenWidth, screenHeight);
             InputManager = new PixInputManager();
         }
 
         public int ScreenWidth { get; }
         public int ScreenHeight { get; }
-        public float ScreenPPI { get; } = 220;
+        public float ScreenPPI { get; } = 220; // the PS Vita's screen
         public Rectangle TitleSafeArea { get; }
         public float CameraX { get { return TopScene == null ? 0 : TopScene.CameraX; } }
         public float CameraY { get { return TopScene == null ? 0 : TopScene.CameraY; } }

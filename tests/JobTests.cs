@@ -84,6 +84,9 @@ namespace AdventureLib.Tests
             game.PutPlayer(520);
             Assert.Contains("[x] ", game.DrawnTexts);
             Assert.Contains("Look at Sign", game.DrawnTexts);
+            Assert.True(game.World.ActionContextDisplay.Alpha < 1);
+            game.Seconds(0.3f);
+            Assert.Equal(1, game.World.ActionContextDisplay.Alpha);
 
             game.Press("Interact");
             Assert.Contains("Keep out of the cellar.", game.DrawnTexts);
