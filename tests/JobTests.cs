@@ -108,6 +108,8 @@ namespace AdventureLib.Tests
             Assert.NotNull(game.World.Back.Scene);
             Assert.Contains("sound: OpenDoor", game.Out.ToString());
             Assert.Equal(game.Player.MidX - game.ScreenWidth / 2, game.CameraX, 1);
+            game.World.Back.Interact(game.World.Sign);
+            Assert.Same(game.World.A, game.World.Sign.Room);
 
             var stairs = game.World.Stairs;
             game.Player.Room = game.World.B;

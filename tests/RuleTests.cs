@@ -107,6 +107,17 @@ namespace AdventureLib.Tests
             game.Seconds(30);
             Assert.Same(world.C, cat.Room);
             Assert.Equal(EActorBehavior.FollowAndTalk, cat.Behavior);
+
+            // A door whose far side lies further from the target than a side exit is not taken.
+            game = TestGame.Play();
+            world = game.World;
+            world.AddDoorBetween(world.B, new Door(), 1000, world.A, new Door(), 0);
+            cat = world.AddCat(world.B, world.B.StartX + 300);
+            bool found = false;
+            cat.StartFindObject(world.Shelf, () => found = true);
+            game.Seconds(20);
+            Assert.True(found);
+            Assert.Same(world.A, cat.Room);
         }
 
         [Fact]
@@ -151,6 +162,13 @@ namespace AdventureLib.Tests
             game.PutPlayer(world.B.EndX - game.Player.Width);
             settle();
             Assert.Equal(world.B.EndX + extra - game.ScreenWidth, game.CameraX);
+
+            world.CenterCameraOnEntity = true;
+            world.CameraFocusEntity = null;
+            game.Frames(1);
+            world.CameraFocusEntity = game.Player;
+            settle();
+            Assert.Equal(game.Player.MidY - game.ScreenHeight / 2, game.CameraY);
         }
 
         [Fact]

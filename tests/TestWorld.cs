@@ -162,6 +162,11 @@ namespace AdventureLib.Tests
             return room;
         }
 
+        public void AddDoorBetween(Room room1, Door door1, float x1, Room room2, Door door2, float x2)
+        {
+            AddDoor(room1, door1, x1, 0, room2, door2, x2, 0, "OpenDoor");
+        }
+
         public void AddControl(UIElement control)
         {
             mainDock.Children.Add(control);

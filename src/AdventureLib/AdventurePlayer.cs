@@ -266,7 +266,7 @@ namespace AdventureLib
                 SwitchPose();
                 if (Item != null)
                 {
-                    if (collidingItemInteractableEntity != null && Item != null && collidingItemInteractableEntity.CanItemInteract(Item) && CanItemInteractWith(Item))
+                    if (collidingItemInteractableEntity != null && Item != null && collidingItemInteractableEntity.CanItemInteract(Item) && CanItemInteractWith(collidingItemInteractableEntity))
                     {
                         collidingItemInteractableEntity.ItemInteract(Item);
                         UpdateContext();

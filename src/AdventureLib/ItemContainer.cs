@@ -138,6 +138,7 @@ namespace AdventureLib
                     Item = item;
                     Item.Container = this;
                     Item.Room = Room;
+                    oldItemDepth = Item.Depth;
 
                     return true;
                 }

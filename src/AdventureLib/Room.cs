@@ -269,6 +269,11 @@ namespace AdventureLib
         {
             RoomObjects.Remove(roomObject);
 
+            if (roomObject is Door)
+            {
+                Doors.Remove(roomObject as Door);
+            }
+
             if (removeFromScene)
             {
                 scene.RemoveObject(roomObject);

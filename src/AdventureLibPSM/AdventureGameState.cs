@@ -420,7 +420,7 @@ namespace AdventureLib
                 CameraFocusEntity.Room = GetContainingRoom(CameraFocusEntity);
             }
 
-            if ((CameraFocusEntity != null && CameraFocusEntity.Room != null) || CenterCameraOnEntity)
+            if (CameraFocusEntity != null && (CameraFocusEntity.Room != null || CenterCameraOnEntity))
             {
                 float newCameraX, newCameraY;
 

@@ -36,7 +36,7 @@ namespace AdventureLib
                 return;
             }
             float volume = Volume;
-            if (Transport(entity as MovingActor))
+            if (entity is MovingActor && Transport(entity as MovingActor))
             {
                 if (entity is MovingActor)
                 {
@@ -60,7 +60,7 @@ namespace AdventureLib
             {
                 entity.Room = OtherDoor.Room;
                 entity.X = OtherDoor.X + OtherDoor.DoorEntityXOffset;
-                entity.Y = OtherDoor.Y + (Height - entity.Height) + OtherDoor.DoorEntityYOffset;
+                entity.Y = OtherDoor.Y + (OtherDoor.Height - entity.Height) + OtherDoor.DoorEntityYOffset;
                 entity.ForceStartMoveX = OtherDoor.ForceStartMoveX;
                 entity.ForceEndMoveX = OtherDoor.ForceEndMoveX;
                 if (entity is AdventurePlayer)

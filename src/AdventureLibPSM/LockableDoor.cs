@@ -65,7 +65,7 @@ namespace AdventureLib
             {
                 PixSaveState.SetBool(SaveStateName, false);
             }
-            PixGame.Instance.PlaySound("DoorUnlock", Volume);
+            PixGame.Instance.PlaySound(LockSound, Volume);
         }
     }
 }

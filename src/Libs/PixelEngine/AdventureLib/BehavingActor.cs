@@ -541,6 +541,7 @@ namespace AdventureLib
 					if(desiredDistance < closestDesiredDistance)
 					{
 						closestDesiredDistance = desiredDistance;
+						desiredDoor = null;
 						foundDesiredPosition = Room.StartX - Width - PixGame.PixelScale * 2;
 						foundRoom = Room.GetRoomToLeft();
 					}
@@ -555,6 +556,7 @@ namespace AdventureLib
 					if(desiredDistance < closestDesiredDistance)
 					{
 						closestDesiredDistance = desiredDistance;
+						desiredDoor = null;
 						foundDesiredPosition = Room.EndX + PixGame.PixelScale * 2;
 						foundRoom = Room.GetRoomToRight();
 					}
