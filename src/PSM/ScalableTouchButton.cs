@@ -13,8 +13,8 @@ namespace AdventureLib
 
         private ImageElement image;
 
-        private string cg;
-        public string TapAction { get { return cg; } set { cg = value; } }
+        private string tapAction;
+        public string TapAction { get { return tapAction; } set { tapAction = value; } }
 
         public float HorizontalPadding { set { Child.HorizontalPadding = value; } }
         public float VerticalPadding { set { Child.VerticalPadding = value; } }

@@ -8,20 +8,20 @@ namespace AdventureLib
 
     public class TextBubble
     {
-        private float ch;
-        public float XCenter { get { return ch; } set { ch = value; } }
+        private float xCenter;
+        public float XCenter { get { return xCenter; } set { xCenter = value; } }
 
-        private float ci;
-        public float YBottom { get { return ci; } set { ci = value; } }
+        private float yBottom;
+        public float YBottom { get { return yBottom; } set { yBottom = value; } }
 
-        private PixText cj;
-        public PixText Text { get { return cj; } protected set { cj = value; } }
+        private PixText text;
+        public PixText Text { get { return text; } protected set { text = value; } }
 
-        private bool ck;
+        private bool avoidActionContext;
         /// <summary>
         /// Whether the text should avoid the upper area when ActionContextDisplay is visible.
         /// </summary>
-        public bool AvoidActionContext { get { return ck; } set { ck = value; } }
+        public bool AvoidActionContext { get { return avoidActionContext; } set { avoidActionContext = value; } }
 
         public TextBubble() 
         {
