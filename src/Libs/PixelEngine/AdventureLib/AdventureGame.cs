@@ -64,12 +64,12 @@ namespace AdventureLib
 		public void ShowPauseMenu ()
 		{
 			PixGameBase.InputManager.ClearPressed ();
-			((PixGame)PixGame.Instance).PushGameState ("PauseMenu", false);
+			PixGame.Instance.PushGameState ("PauseMenu", false);
 		}
 		
 		public void ShowMoreGames()
 		{
-			((PixGame)PixGame.Instance).ShowCompanyInStore ();
+			PixGame.Instance.ShowCompanyInStore ();
 		}
 		
 		public override void LostControl ()

@@ -502,7 +502,7 @@ namespace AdventureLib
 			Room foundRoom = null;
 			float foundDesiredPosition = 0f;
 			
-			Vector2 targetPos = new Vector2(((RoomObject)targetObject).X, ((RoomObject)targetObject).BoundingBox.Bottom);
+			Vector2 targetPos = new Vector2(targetObject.X, targetObject.BoundingBox.Bottom);
 			
 			float desiredDistance;
 			foreach(Door d in Room.Doors)
