@@ -6,8 +6,8 @@ using Xunit;
 
 namespace AdventureLib.Tests
 {
-    /// <summary>One test a job, each started as a player or a game starts it.</summary>
-    public class JobTests
+    /// <summary>One test for each feature, each started as a player or a game starts it.</summary>
+    public class FeatureTests
     {
         [Fact]
         public void StartingAGameBuildsTheHudPutsTheStartingZoneInTheSceneAndFollowsThePlayer()
